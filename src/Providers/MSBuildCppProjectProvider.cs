@@ -9,6 +9,7 @@ using System.IO;
 
 namespace IBM.StaticAnalyzer.DotNetDiscovery.Providers
 {
+    using Messages = IBM.StaticAnalyzer.DotNetDiscovery.Messages.Messages;
     class MSBuildCppProjectProvider : MSBuildProjectProvider, ICppProjectProvider, IProjectProvider
     {
         private const char SEPARATOR = ';';

@@ -4,6 +4,7 @@ using IBM.StaticAnalyzer.DiscoveryBase.Logging;
 using IBM.StaticAnalyzer.DotNetDiscovery.Providers;
 
 namespace IBM.StaticAnalyzer.DotNetDiscovery.Readers {
+    using Messages = IBM.StaticAnalyzer.DotNetDiscovery.Messages.Messages;
     public class FileReaderFactory : IReaderFactory {
         IReader IReaderFactory.getReader(string file) {
             if (file == null || file.Equals(string.Empty)) {

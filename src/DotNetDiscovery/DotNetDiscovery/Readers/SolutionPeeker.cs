@@ -5,6 +5,7 @@ using IBM.StaticAnalyzer.DiscoveryBase.Logging;
 
 namespace IBM.StaticAnalyzer.DotNetDiscovery.Readers
 {
+    using Messages = IBM.StaticAnalyzer.DotNetDiscovery.Messages.Messages;
     internal class SolutionPeeker
     {
         public static bool isSupported(string sln)

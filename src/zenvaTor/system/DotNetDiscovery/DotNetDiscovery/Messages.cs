@@ -5,7 +5,7 @@ using System.Globalization;
 using System.IO;
 using System.Collections;
 
-namespace IBM.StaticAnalyzer.DotNetDiscovery
+namespace IBM.StaticAnalyzer.DotNetDiscovery.Messages
 {
     public sealed class Messages
     {
@@ -81,7 +81,7 @@ namespace IBM.StaticAnalyzer.DotNetDiscovery
                     contents = asm.GetManifestResourceStream(resourceName);
                     if (contents == null)
                     {
-                        resourceName = "DotNetDiscovery.Resource_Files.messages_" + culture.Name.Substring(0, 2) + props;
+                        resourceName = "DotNetDiscovery.Resource_Files.messages_" + culture.TwoLetterISOLanguageName + props;
                         contents = asm.GetManifestResourceStream(resourceName);
                         if (contents == null)
                         {

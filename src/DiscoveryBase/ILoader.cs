@@ -1,0 +1,7 @@
+namespace IBM.StaticAnalyzer.DiscoveryBase
+{
+    public interface ILoader
+    {
+        void load();
+    }
+}

@@ -1,0 +1,7 @@
+namespace IBM.StaticAnalyzer.DiscoveryBase
+{
+    public interface IReaderFactory
+    {
+        IReader getReader(string file);
+    }
+}
