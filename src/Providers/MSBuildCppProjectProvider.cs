@@ -67,7 +67,7 @@ namespace IBM.StaticAnalyzer.DotNetDiscovery.Providers
                     if (runtime.EvaluatedValue.StartsWith("MultiThreaded"))
                     {
                         if (!macros.Contains("_MT")) { macros.Add("_MT"); }
-                        if (runtime.EvaluatedValue.EndsWith("Dll") && !macros.Contains("_DLL")) { macros.Add("_DLL"); }
+                        if (runtime.EvaluatedValue.EndsWith("DLL") && !macros.Contains("_DLL")) { macros.Add("_DLL"); }
                     }
                 }
             }
