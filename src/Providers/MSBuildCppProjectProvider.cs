@@ -95,7 +95,7 @@ namespace IBM.StaticAnalyzer.DotNetDiscovery.Providers
 
         bool ICppProjectProvider.isManaged()
         {
-            return getProperty(DotNetDiscoveryConstants.CLR_SUPPORT).Equals("true");
+            return new[] { "true", "Pure", "Safe", "NetCore" }.Contains(getProperty(DotNetDiscoveryConstants.CLR_SUPPORT));
         }
 
         string ICppProjectProvider.getVisualStudioVersion()

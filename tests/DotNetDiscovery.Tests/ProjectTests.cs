@@ -56,6 +56,7 @@ namespace IBM.StaticAnalyzer.DotNetDiscovery.Tests
             var (exitCode, output, errors) = Discovery.run(directory, "Broken.csproj", Path.Combine(AppContext.BaseDirectory, "DotNetDiscovery.dll"));
             Assert.Equal(0, exitCode);
             Assert.Contains("ERROR: Project Broken.csproj could not be loaded: The imported project", errors);
+            Assert.Contains("ERROR: Project Broken.csproj could not be loaded: The tools version \"4.0\" is unrecognized.", errors);
             Assert.Contains("ERROR: Project Broken.csproj could not be loaded with any tools version.", errors);
             Assert.Contains("target=DotNetDiscovery\n", output);
         }

@@ -87,7 +87,7 @@ namespace IBM.StaticAnalyzer.DotNetDiscovery.Loaders
                 }
                 else
                 {
-                    m_project = new Project(m_project_file);
+                    m_project = new Project(m_project_file, null, toolsVersion);
                 }
 
                 setConfig();
