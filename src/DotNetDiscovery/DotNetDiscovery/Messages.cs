@@ -33,10 +33,7 @@ namespace IBM.StaticAnalyzer.DotNetDiscovery.Messages
 
             if (args != null && args.Length > 0)
             {
-                CultureInfo culture = CultureInfo.CurrentCulture;
-                String s = str;
-                object[] values = args;
-                str = string.Format(culture, s, values);
+                str = string.Format(CultureInfo.CurrentCulture, str, args);
             }
             return str;
         }
@@ -103,7 +100,6 @@ namespace IBM.StaticAnalyzer.DotNetDiscovery.Messages
                             {
                                 string key = line.Substring(0, pos);
                                 string value = line.Substring(pos + 1);
-                                m_map.ContainsKey(key);
                                 m_map[key] = value;
                             }
                         }
