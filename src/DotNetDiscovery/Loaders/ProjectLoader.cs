@@ -67,7 +67,7 @@ namespace IBM.StaticAnalyzer.DotNetDiscovery.Loaders
             // 12.0 when we failed with version 4.0.
             if (toolsVersion != null && toolsVersion.Equals(FAIL))
             {
-                LogManager.Instance.log((new Message(MessageType.ERROR, Messages.Messages.GetString("project.load.failed", m_project_file))));
+                LogManager.Instance.log(new Message(MessageType.ERROR, Messages.Messages.GetString("project.load.failed", m_project_file)));
                 return;
             }
 
@@ -106,22 +106,22 @@ namespace IBM.StaticAnalyzer.DotNetDiscovery.Loaders
                 if (m_project.GetPropertyValue("Language").Equals("C++") &&
                     platformArchitecture.Equals("32"))
                 {
-                    LogManager.Instance.log((new Message(MessageType.WARNING, Messages.Messages.GetString("warn.bad.platform"))));
+                    LogManager.Instance.log(new Message(MessageType.WARNING, Messages.Messages.GetString("warn.bad.platform")));
                 }
 
-                LogManager.Instance.log((new Message(MessageType.INFO, Messages.Messages.GetString("project.load.success", m_project_file))));
+                LogManager.Instance.log(new Message(MessageType.INFO, Messages.Messages.GetString("project.load.success", m_project_file)));
   
             }
             catch (InvalidProjectFileException e)
             {
                 //  log that it failed, but recover and try an alternative tools version. This is to attempt
                 //  to build C++ applications that are built with a DotNet version that is not 4.0
-                LogManager.Instance.log((new Message(MessageType.ERROR, Messages.Messages.GetString("project.load.error", m_project_file))), e);
+                LogManager.Instance.log(new Message(MessageType.ERROR, Messages.Messages.GetString("project.load.error", m_project_file)), e);
 
                 if (e.ErrorCode.Equals("MSB4019") // 12.0 targets
                     || e.ErrorCode.Equals("MSB4132")) // cannot determine build tools version
                 {
-                    LogManager.Instance.log((new Message(MessageType.INFO, Messages.Messages.GetString("project.load.retry"))));
+                    LogManager.Instance.log(new Message(MessageType.INFO, Messages.Messages.GetString("project.load.retry")));
                     load_(fallbackToolsVersion(toolsVersion));
                 }
 
@@ -129,7 +129,7 @@ namespace IBM.StaticAnalyzer.DotNetDiscovery.Loaders
             }
             catch (IOException e)
             {
-                LogManager.Instance.log((new Message(MessageType.ERROR, Messages.Messages.GetString("project.load.error", m_project_file))), e);
+                LogManager.Instance.log(new Message(MessageType.ERROR, Messages.Messages.GetString("project.load.error", m_project_file)), e);
             }
         }
 

@@ -27,8 +27,8 @@ namespace IBM.StaticAnalyzer.DotNetDiscovery.Loaders
             try
             {
                 String projectString = SolutionWrapperProject.Generate(m_solution_file, null, null);
-                XmlTextReader thereader = new XmlTextReader(new System.IO.MemoryStream(Encoding.Unicode.GetBytes(projectString.ToCharArray())));
-                m_solution = (ProjectCollection.GlobalProjectCollection.LoadProject(thereader));
+                XmlTextReader thereader = new XmlTextReader(new System.IO.MemoryStream(Encoding.Unicode.GetBytes(projectString)));
+                m_solution = ProjectCollection.GlobalProjectCollection.LoadProject(thereader);
             }
             catch (Exception e)
             {
