@@ -105,7 +105,7 @@ namespace IBM.StaticAnalyzer.DotNetDiscovery.Providers
 
         string IProjectProvider.getSources()
         {
-            return DotNetUtils.convertToString(getFilesByType("ClCompile").ToList<string>());
+            return DotNetUtils.convertToString(getFilesByType("ClCompile"));
         }
 
         private List<string> getFilesByType(string type)
@@ -178,14 +178,14 @@ namespace IBM.StaticAnalyzer.DotNetDiscovery.Providers
         private void setPlatformToolSet()
         {
             double vsVersion;
-            string platformToolSet = getVisualStudioVersion_();
-            if (!double.TryParse(platformToolSet, out vsVersion)) //not a given version
+            string visualStudioVersion = getVisualStudioVersion_();
+            if (!double.TryParse(visualStudioVersion, out vsVersion)) //not a given version
             {
                 return;
             }
             try
             {
-                getProject().SetGlobalProperty(DotNetDiscoveryConstants.VS_VERSION, platformToolSet); //this will trigger a re-evaluation of all external props and imports based on this version
+                getProject().SetGlobalProperty(DotNetDiscoveryConstants.VS_VERSION, visualStudioVersion); //this will trigger a re-evaluation of all external props and imports based on this version
                 getProject().ReevaluateIfNecessary();
             }
             catch (InvalidProjectFileException ex)
